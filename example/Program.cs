@@ -1,10 +1,11 @@
-// Plays the host's part: builds the scene the Unity editor would hold, then each line typed is one frame's keys.
+// Plays the host's part: builds the scene the Unity editor would hold, then plays each line typed (see README).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// What a prefab shows in the terminal; a cell shows its shade, 0 (black) to 4 (white).
+// What a prefab shows in the terminal; a cell shows its shade.
 public class Glyph : Component {
     public char c;
 }
@@ -13,7 +14,7 @@ public static class Program {
     public static Game game;
 
     public static void Main(string[] args) {
-        build();
+        build(args.Contains("touch"));
         Console.Write(view());
         string line;
         while (!Application.quitCalled && (line = Console.ReadLine()) != null) Console.Write(play(line));
@@ -27,9 +28,9 @@ public static class Program {
     }
 
     // The scene, then its first frame, which starts it.
-    public static void build() {
+    public static void build(bool touch = false) {
         UnityEngine.Object.scene.Clear();
-        Input.keys.Clear();
+        Input.touchSupported = touch;
         Application.quitCalled = false;
         new GameObject().AddComponent<Camera>();
         GameObject g = new GameObject();
@@ -46,17 +47,27 @@ public static class Program {
         UnityEngine.Object.frame();
     }
 
-    // A line's keys in one frame, then a frame with none; what the camera sees after.
+    // A line's keys in one frame, then a frame with none; or a swipe: the finger down, lifted in the next frame,
+    // then two frames for the game to act. What the camera sees after.
     public static string play(string line) {
         string said = "";
-        foreach (string word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        List<Touch>[] frames = { new(), new() };
+        if (words.Length > 2 && words[^3] == "swipe" && float.TryParse(words[^2], out float dx) && float.TryParse(words[^1], out float dy)) {
+            frames = new List<Touch>[] { new(), new(), new(), new() };
+            foreach (List<Touch> f in frames) if (words[0] == "hold") f.Add(new Touch { phase = TouchPhase.Stationary });
+            frames[0].Add(new Touch { phase = TouchPhase.Began, position = new Vector2 { x = 500, y = 500 } });
+            frames[1].Add(new Touch { phase = TouchPhase.Ended, position = new Vector2 { x = 500 + dx, y = 500 + dy } });
+        } else foreach (string word in words) {
             if (Enum.TryParse(word, out KeyCode key) && Enum.IsDefined(key)) Input.keys.Add(key);
             else said += "no key: " + word + "\n";
         }
         int plays = game.GetComponent<AudioSource>().plays;
-        UnityEngine.Object.frame();
-        Input.keys.Clear();
-        UnityEngine.Object.frame();
+        foreach (List<Touch> touches in frames) {
+            Input.touches = touches;
+            UnityEngine.Object.frame();
+            Input.keys.Clear();
+        }
         if (game.GetComponent<AudioSource>().plays > plays) said += "(the coin sound plays)\n";
         return said + view();
     }
@@ -65,10 +76,9 @@ public static class Program {
     public static string view() {
         char[][] rows = Enumerable.Range(0, game.height).Select(i => new char[game.width]).ToArray();
         foreach (GameObject o in UnityEngine.Object.scene.Where(o => o.GetComponent<SpriteRenderer>() != null).OrderBy(o => -o.transform.position.z)) {
-            Glyph glyph = o.GetComponent<Glyph>();
             Vector3 p = o.transform.position;
-            rows[(int) p.y][(int) p.x] = glyph != null ? glyph.c : (char) ('0' + (int) (o.GetComponent<SpriteRenderer>().color.r * 4));
+            rows[(int) p.y][(int) p.x] = o.GetComponent<Glyph>()?.c ?? (char) ('0' + o.GetComponent<SpriteRenderer>().color.r * 4);
         }
-        return string.Join("\n", rows.Reverse().Select(r => new string(r))) + "\n" + game.scoreText.text + "\n";
+        return string.Join("\n", rows.Reverse().Select(r => new string(r))) + "\n" + game.scoreText.text + "\n\n";
     }
 }

@@ -7,17 +7,16 @@ using System.Reflection;
 namespace UnityEngine {
     public class Object {
         public static List<GameObject> scene = new List<GameObject>();
-        public static T FindObjectOfType<T>() {
-            return scene.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
-        }
+        public static T FindObjectOfType<T>() => scene.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) {
             GameObject copy = new GameObject();
-            copy.components = original.components.Select(c => c.copyTo(copy)).ToList();
+            copy.components = original.components.Select(c => (Component) c.MemberwiseClone()).ToList();
+            copy.components.ForEach(c => c.gameObject = copy);
             copy.transform.position = position;
             return copy;
         }
         public static void Destroy(GameObject obj) => scene.Remove(obj);
-        // One frame: Start on each behaviour not yet started, then Update on each, in the order their objects were made.
+        // A frame: Start on each new behaviour, then Update on each, in the order their objects were made.
         public static void frame() {
             List<MonoBehaviour> behaviours = scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.started)) {
@@ -30,7 +29,6 @@ namespace UnityEngine {
     public class GameObject : Object {
         public List<Component> components = new List<Component>();
         public Transform transform => GetComponent<Transform>();
-        // A prefab is made with inScene false: only its copies are live.
         public GameObject(bool inScene = true) {
             AddComponent<Transform>();
             if (inScene) scene.Add(this);
@@ -46,20 +44,13 @@ namespace UnityEngine {
         public GameObject gameObject;
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        internal Component copyTo(GameObject obj) {
-            Component c = (Component) MemberwiseClone();
-            c.gameObject = obj;
-            return c;
-        }
     }
     public class Transform : Component {
         public Vector3 position;
     }
     public class MonoBehaviour : Component {
         internal bool started;
-        internal void call(string method) {
-            GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(this, null);
-        }
+        internal void call(string method) => GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(this, null);
     }
     public class Camera : Component {
         public float orthographicSize;
@@ -73,8 +64,7 @@ namespace UnityEngine {
     }
     public struct Vector2 {
         public float x, y;
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2 { x = a.x - b.x, y = a.y - b.y };
     }
     public struct Vector3 {
         public float x, y, z;
@@ -106,6 +96,7 @@ namespace UnityEngine {
     public static class Input {
         public static List<KeyCode> keys = new List<KeyCode>();
         public static List<Touch> touches = new List<Touch>();
+        public static bool touchSupported;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static int touchCount => touches.Count;

@@ -41,7 +41,7 @@ public class Game : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape)) {
             Application.Quit();
         }
-        keyboardInput();
+        if (Input.touchSupported) touchInput(); else keyboardInput();
         playerPos = player.transform.position;
         Vector3 newPos = playerPos;
         if (Input.GetKey(KeyCode.R)) {
