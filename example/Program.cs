@@ -55,7 +55,7 @@ public static class Program {
         List<Touch>[] frames = { new(), new() };
         if (words.Length > 2 && words[^3] == "swipe" && float.TryParse(words[^2], out float dx) && float.TryParse(words[^1], out float dy)) {
             frames = new List<Touch>[] { new(), new(), new(), new() };
-            foreach (List<Touch> f in frames) if (words[0] == "hold") f.Add(new Touch { phase = TouchPhase.Stationary });
+            if (words[0] == "hold") foreach (List<Touch> f in frames) f.Add(new Touch { phase = TouchPhase.Stationary });
             frames[0].Add(new Touch { phase = TouchPhase.Began, position = new Vector2 { x = 500, y = 500 } });
             frames[1].Add(new Touch { phase = TouchPhase.Ended, position = new Vector2 { x = 500 + dx, y = 500 + dy } });
         } else foreach (string word in words) {
