@@ -31,6 +31,7 @@ public static class Program {
     public static void build(bool touch = false) {
         UnityEngine.Object.scene.Clear();
         Input.touchSupported = touch;
+        Input.touches.Clear();
         Application.quitCalled = false;
         new GameObject().AddComponent<Camera>();
         GameObject g = new GameObject();
