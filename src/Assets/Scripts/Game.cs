@@ -79,7 +79,7 @@ public class Game : MonoBehaviour {
         }
         Vector3 monedaPos = moneda.transform.position;
         if ((int) monedaPos.x == (int) playerPos.x) {
-            if ((int) moneda.transform.position.y == (int) playerPos.y) {
+            if ((int) monedaPos.y == (int) playerPos.y) {
                 agafarMoneda();
             }
         }
